@@ -1,0 +1,91 @@
+// Stand-in for Unity's rendering, plain: renderers, sprites, materials, lights, cameras and particles keep what is
+// set on them; nothing is drawn. Renderer.isVisible is set by the host (there is no camera culling).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+        public Sprite() { }
+        public Sprite(string name) { this.name = name; }
+    }
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
+    public class Shader : Object { }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public Material() { }
+        public Material(Material source) { name = source?.name; if (source != null) { foreach (var kv in source.floats) floats[kv.Key] = kv.Value; foreach (var kv in source.colors) colors[kv.Key] = kv.Value; } }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public Color GetColor(string name) => colors.TryGetValue(name, out var v) ? v : Color.white;
+        public void SetColor(string name, Color value) => colors[name] = value;
+        public bool HasProperty(string name) => floats.ContainsKey(name) || colors.ContainsKey(name);
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public int sortingLayerID;
+        public Material sharedMaterial;
+        /// <summary>Set by the host: whether a camera sees it.</summary>
+        public bool isVisible;
+        public Material material { get => sharedMaterial ??= new Material(); set => sharedMaterial = value; }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX, flipY;
+        public Vector2 size = Vector2.one;
+    }
+
+    public class LineRenderer : Renderer { }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+        public bool orthographic = true;
+        public Color backgroundColor;
+        public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool isEmitting => isPlaying;
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Clear() { }
+        public void Emit(int count) { }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public float speed = 1f;
+        /// <summary>The last state played by name.</summary>
+        public string playedState;
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void ResetTrigger(string name) => parameters.Remove(name);
+        public bool IsTriggerSet(string name) => GetBool(name);
+        public void Play(string stateName) { playedState = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime = 0f) { playedState = stateName; }
+    }
+}
