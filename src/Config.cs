@@ -153,7 +153,5 @@ public class Config : MonoBehaviour
         {
             PlayerPrefs.SetInt("adventure_progress", 4);
         }
-
-        PlayerPrefs.Save();
     }
 }

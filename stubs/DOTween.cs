@@ -5,7 +5,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace DG.Tweening.Plugins { }
+namespace DG.Tweening.Plugins { /// <summary>Holds the namespace that src imports; nothing in src uses a member of it.</summary>
+    public static class PluginsNamespace { } }
 
 namespace DG.Tweening
 {

@@ -70,6 +70,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
         public bool IsValid() => name != null;
+        public GameObject[] GetRootGameObjects() => Host.Roots();
     }
 
     public enum LoadSceneMode { Single, Additive }

@@ -153,6 +153,8 @@ namespace UnityEngine
                 .SelectMany(g => g.components).Where(c => !c.destroyed && c is T).Cast<T>().ToList();
         }
 
+        internal static GameObject[] Roots() => objects.Where(g => !g.destroyed && !g.isAsset && g.transform.parent == null).ToArray();
+
         internal static GameObject Find(string path)
         {
             bool rooted = path.StartsWith("/");

@@ -37,6 +37,14 @@ namespace UnityEngine
         /// <summary>Set by the host: whether a camera sees it.</summary>
         public bool isVisible;
         public Material material { get => sharedMaterial ??= new Material(); set => sharedMaterial = value; }
+        public Bounds bounds => new Bounds(transform.position, Vector3.Scale(this is SpriteRenderer s ? (Vector3)s.size : Vector3.one, transform.lossyScale));
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center, size;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 extents => size * 0.5f;
     }
 
     public class SpriteRenderer : Renderer
@@ -57,9 +65,13 @@ namespace UnityEngine
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
     }
 
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+
     public class ParticleSystem : Component
     {
+        public Color startColor = Color.white;
         public bool isPlaying { get; private set; }
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { isPlaying = false; }
         public bool isEmitting => isPlaying;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour; marks the spiral saws of Tashiro's attack so that Tashiro_core can find
+/// and destroy them when he is defeated.
+/// </summary>
+public class _SpiralSaw : MonoBehaviour
+{
+}
