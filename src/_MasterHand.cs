@@ -57,6 +57,7 @@ public class _MasterHand : MonoBehaviour
             bang.Play();
             //shake
             CameraFollow.ShakeForce = 3;
+            CameraFollow.ShakeCamera = true;
 
             transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = handCrack;
         });

@@ -37,7 +37,7 @@ public class _PlasmaBallz : MonoBehaviour {
 
 			// A boss left of x 0 sends the ball to x -8, which then sweeps to x 13; otherwise it
 			// goes from 8 to -13, so the sweep always crosses the arena.
-			if(GameObject.Find("/Boss").transform.position.x < 0f){
+			if(GameObject.Find("/Boss5").transform.position.x < 0f){
 				Ball.transform.DOMove(new Vector3(-8f, 7f, 0), 0.3f)
             .SetEase(Ease.Linear);
 			}
@@ -63,7 +63,7 @@ public class _PlasmaBallz : MonoBehaviour {
 			   StartCoroutine(PopFires());
 			   GamePad.SetVibration(PlayerIndex.One, 0.3f, 0.3f);
 
-			   if(GameObject.Find("/Boss").transform.position.x < 0f){
+			   if(GameObject.Find("/Boss5").transform.position.x < 0f){
 				Ball.transform.DOMoveX(13f, 0.6f)
             .SetEase(Ease.Linear);
 			}
