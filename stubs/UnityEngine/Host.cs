@@ -53,18 +53,18 @@ namespace UnityEngine
             AwakePending();
             float dt = 0.02f * Time.timeScale;
             frame++;
+            if (Time.timeScale > 0) time += dt;
+            Time.deltaTime = dt;
+            foreach (var mb in Runnable().Where(m => !m.started).ToList())
+                if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
             if (Time.timeScale > 0)
             {
-                time += dt;
-                Time.deltaTime = dt;
                 foreach (var rb in Live<Rigidbody2D>()) rb.Step(dt);
-                foreach (var mb in Runnable()) Call(mb, "FixedUpdate");
+                foreach (var mb in Runnable()) if (mb.started) Call(mb, "FixedUpdate");
                 Resume(c => c.waitingOn is WaitForFixedUpdate);
             }
             unscaledTime += 0.02;
             Time.deltaTime = dt; Time.unscaledDeltaTime = 0.02f;
-            foreach (var mb in Runnable().Where(m => !m.started).ToList())
-                if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
             foreach (var mb in Runnable()) if (mb.started) Call(mb, "Update");
             Resume(c => c.waitingOn == null ? c.resumeFrame <= frame
                 : c.waitingOn is WaitForSeconds ? c.resumeAt <= time + 1e-6
