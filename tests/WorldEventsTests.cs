@@ -284,8 +284,8 @@ public class WorldEventsTests : GameTest
     {
         var unlock = UnlockScene(4);
         Assert.Equal(1, PlayerPrefs.GetInt("global_breakTheTarget_unlocked"));
-        Assert.Equal(1250f, PopX(unlock.pop_btt));
-        Host.Frame(25);
+        Assert.Equal(1200f, PopX(unlock.pop_btt));
+        Host.Frame(24);
         Assert.Equal(0f, PopX(unlock.pop_btt));
         Input.Press("Submit");
         Host.Run(0.4f);
@@ -302,7 +302,7 @@ public class WorldEventsTests : GameTest
         var unlock = UnlockScene(6);
         Assert.Equal(1, PlayerPrefs.GetInt("global_finalDestination_unlocked"));
         Assert.Equal(1, PlayerPrefs.GetInt("boss5_completed"));
-        Assert.Equal(1250f, PopX(unlock.pop_fd));
+        Assert.Equal(1200f, PopX(unlock.pop_fd));
         Assert.Equal(0f, PopX(unlock.pop_btt));
         Host.Run(1.1f);
         Assert.Equal(0f, PopX(unlock.pop_fd));

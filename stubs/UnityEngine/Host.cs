@@ -59,8 +59,8 @@ namespace UnityEngine
                 if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
             if (Time.timeScale > 0)
             {
-                foreach (var rb in Live<Rigidbody2D>()) rb.Step(dt);
                 foreach (var mb in Runnable()) if (mb.started) Call(mb, "FixedUpdate");
+                foreach (var rb in Live<Rigidbody2D>()) rb.Step(dt);
                 Resume(c => c.waitingOn is WaitForFixedUpdate);
             }
             unscaledTime += 0.02;
