@@ -144,7 +144,7 @@ public class Watson_core : MonoBehaviour {
 
 		// IDLE ANIM
 		if(coreEnabled && bossHP > 0 && !isAttacking){
-			GetComponent<SpriteRenderer>().sprite = idle_anim[0];
+			GetComponent<SpriteRenderer>().sprite = idle_anim[idleAnimIndex];
 			idleAnimTimer += Time.deltaTime;
 			if(idleAnimTimer >= idleAnimInterval){
 				idleAnimTimer = 0;
