@@ -13,7 +13,7 @@ using Obj = UnityEngine.Object;
 
 static class FinalWiring
 {
-    public static T With<T>(this T t, Action<T> set) { set(t); return t; }
+    public static T Wire<T>(this T t, Action<T> set) { set(t); return t; }
 }
 
 /// <summary>The arenas of Boss 4 (Tashiro) and Boss 5 (DarkMoony) as their scenes hold them.</summary>
@@ -135,7 +135,7 @@ public class TashiroTests : FinalBossTest
     GameObject Hand()
     {
         var hand = Prefab("MasterHand", "Hand");
-        hand.AddComponent<_MasterHand>().With(h => { h.anim = S(3); h.bang = Src(hand); h.handCrack = new Sprite("crack"); });
+        hand.AddComponent<_MasterHand>().Wire(h => { h.anim = S(3); h.bang = Src(hand); h.handCrack = new Sprite("crack"); });
         return hand;
     }
 
@@ -152,7 +152,7 @@ public class TashiroTests : FinalBossTest
         var bomb = Prefab("Bomb", "Explosion");
         bomb.AddComponent<BoxCollider2D>();
         Off(Child(bomb, "Explosion")).AddComponent<BoxCollider2D>();
-        bomb.AddComponent<_BombFest>().With(b => { b.anim = S(2); b.boomAnim = S(16); b.explosion = Child(bomb, "Explosion"); });
+        bomb.AddComponent<_BombFest>().Wire(b => { b.anim = S(2); b.boomAnim = S(16); b.explosion = Child(bomb, "Explosion"); });
 
         var sword = Prefab("KillSword", "boute", "manche", "stick");
         var paths = Enumerable.Range(0, 2).Select(i =>
@@ -165,7 +165,7 @@ public class TashiroTests : FinalBossTest
             }
             return Off(path);
         }).ToArray();
-        sword.AddComponent<_KillSword>().With(k => { k.paths = paths; k.sfx = Src(sword); });
+        sword.AddComponent<_KillSword>().Wire(k => { k.paths = paths; k.sfx = Src(sword); });
 
         var hand = Hand();
         Prefab("Minion").AddComponent<_Minions>();
@@ -176,17 +176,17 @@ public class TashiroTests : FinalBossTest
 
         MonoBehaviour[] attacks =
         {
-            boss.AddComponent<Tashiro_atk_BombFest>().With(a => a.Bomb = bomb),
-            boss.AddComponent<Tashiro_atk_Friends>().With(a => { a.anim = S(5); a.namePlate = S(5); a.BeamPrefab = Beam(); a.ProjectilePrefab = prefabs["Projectile"]; a.TeleportPrefab = tele; a._SubCore = SubCore(); }),
-            boss.AddComponent<Tashiro_atk_KillSword>().With(a => { a.anim = S(1); a._KillSword = sword; }),
-            boss.AddComponent<Tashiro_atk_MasterHand>().With(a => { a.TeleportPrefab = tele; a._MasterHand = hand; }),
-            boss.AddComponent<Tashiro_atk_Minions>().With(a => { a.TeleportPrefab = tele; a._Minion = prefabs["Minion"]; a.TilemapFade = fade; a.TilemapScript = script; }),
-            boss.AddComponent<Tashiro_atk_Run>().With(a => { a.anim = S(1); a.line = Off(Make("QuickDash_line")); a.hitbox = Off(Make("QuickDash_hitbox")); a.flash = GameObject.Find("/Flash"); a.slash = Src(boss); }),
-            boss.AddComponent<Tashiro_atk_SpiralSaw>().With(a => { a.slash = Src(boss); a.Saw = prefabs["SpiralSaw"]; }),
+            boss.AddComponent<Tashiro_atk_BombFest>().Wire(a => a.Bomb = bomb),
+            boss.AddComponent<Tashiro_atk_Friends>().Wire(a => { a.anim = S(5); a.namePlate = S(5); a.BeamPrefab = Beam(); a.ProjectilePrefab = prefabs["Projectile"]; a.TeleportPrefab = tele; a._SubCore = SubCore(); }),
+            boss.AddComponent<Tashiro_atk_KillSword>().Wire(a => { a.anim = S(1); a._KillSword = sword; }),
+            boss.AddComponent<Tashiro_atk_MasterHand>().Wire(a => { a.TeleportPrefab = tele; a._MasterHand = hand; }),
+            boss.AddComponent<Tashiro_atk_Minions>().Wire(a => { a.TeleportPrefab = tele; a._Minion = prefabs["Minion"]; a.TilemapFade = fade; a.TilemapScript = script; }),
+            boss.AddComponent<Tashiro_atk_Run>().Wire(a => { a.anim = S(1); a.line = Off(Make("QuickDash_line")); a.hitbox = Off(Make("QuickDash_hitbox")); a.flash = GameObject.Find("/Flash"); a.slash = Src(boss); }),
+            boss.AddComponent<Tashiro_atk_SpiralSaw>().Wire(a => { a.slash = Src(boss); a.Saw = prefabs["SpiralSaw"]; }),
         };
         Killed<_TashiroKilled>((k, go) => { k.pouet = Src(go); k.kirbymusic = Src(go); k.herewego = Src(go); });
 
-        return boss.AddComponent<Tashiro_core>().With(c =>
+        return boss.AddComponent<Tashiro_core>().Wire(c =>
         {
             c.attackList = attacks; c.tashiro_sr = boss.GetComponent<SpriteRenderer>(); c.protect_audio = Src(boss);
             c.UIcontainer = Ui(); c.TeleportPrefab = tele; c.TilemapFade = fade; c.TilemapScript = script; c.KilledBoss = killed;
@@ -295,7 +295,7 @@ public class DarkMoonyTests : FinalBossTest
         chase = Make("DarkMoony", new Vector3(-9, 7, 0));
         chase.AddComponent<SpriteRenderer>();
         Prefab("Laser").AddComponent<_Beamz>();
-        chase.AddComponent<DarkMoony>().With(d =>
+        chase.AddComponent<DarkMoony>().Wire(d =>
         {
             d.floors = new[] { Make("Floor0", new Vector3(0, 5, 0)), Make("Floor1", new Vector3(4, 5, 0)) };
             d.chargeCircle = Make("Charge", chase); d.chargeCircle.AddComponent<SpriteRenderer>();
@@ -303,12 +303,12 @@ public class DarkMoonyTests : FinalBossTest
         });
 
         var projectile = Prefab("Projectilez", "Ball", "Static");
-        projectile.AddComponent<_Projectilez>().With(p => { p.Ball = Child(projectile, "Ball"); p.Static = Child(projectile, "Static"); p.BallAnim = S(6); p.StaticAnim = S(5); });
+        projectile.AddComponent<_Projectilez>().Wire(p => { p.Ball = Child(projectile, "Ball"); p.Static = Child(projectile, "Static"); p.BallAnim = S(6); p.StaticAnim = S(5); });
 
         var bang = Prefab("BigBang", "Cast", "Explosion", "Left", "Right");
         Child(bang, "Cast").AddComponent<ParticleSystem>();
         foreach (var e in new[] { "Explosion", "Left", "Right" }) Off(Child(bang, e)).AddComponent<BoxCollider2D>();
-        bang.AddComponent<_BigBangz>().With(b =>
+        bang.AddComponent<_BigBangz>().Wire(b =>
         {
             b.Cast = Child(bang, "Cast"); b.Explosion = Child(bang, "Explosion"); b.ExplosionSideLeft = Child(bang, "Left"); b.ExplosionSideRight = Child(bang, "Right");
             b.Explosion_sfx = Src(bang); b.CastON_sfx = Src(bang); b.CastOFF_sfx = Src(bang); b.lightAnim = S(2); b.explosionAnim = S(12);
@@ -316,33 +316,33 @@ public class DarkMoonyTests : FinalBossTest
 
         var fan = Prefab("Fan");
         foreach (var side in new[] { "PushTopRight", "PushTopLeft" }) Off(Make(side, fan)).AddComponent<AreaEffector2D>();
-        fan.AddComponent<_PlasmaFan>().With(f => { f.anim = S(8); f.animLoop = S(7); f.PushTopRight = Child(fan, "PushTopRight"); f.PushTopLeft = Child(fan, "PushTopLeft"); });
+        fan.AddComponent<_PlasmaFan>().Wire(f => { f.anim = S(8); f.animLoop = S(7); f.PushTopRight = Child(fan, "PushTopRight"); f.PushTopLeft = Child(fan, "PushTopLeft"); });
 
         Prefab("FireZ").AddComponent<_PlasmaBallFirez>().anim = S(3);
         Prefab("Fire").AddComponent<_PlasmaShootFire>().anim = S(3);
-        var ballZ = Shot<_PlasmaBallz>("PlasmaBallz").With(b => { b.Fire = prefabs["FireZ"]; b.sfx_charge = Src(b.gameObject); b.sfx_shock = Src(b.gameObject); b.sfx_wave = Src(b.gameObject); b.BallAnim = S(6); b.StaticAnim = S(5); });
-        var shot = Shot<_PlasmaShoot>("PlasmaShoot").With(b => { b.Fire = prefabs["Fire"]; b.sfx_charge = Src(b.gameObject); b.sfx_shock = Src(b.gameObject); b.sfx_wave = Src(b.gameObject); b.BallAnim = S(6); b.StaticAnim = S(5); });
-        var forced = Shot<_PlasmaShootSideForced>("PlasmaSide", "Ball2").With(b => { b.Ball2 = Child(b.gameObject, "Ball2"); b.Fire = prefabs["Fire"]; b.sfx_charge = Src(b.gameObject); b.sfx_shock = Src(b.gameObject); b.sfx_wave = Src(b.gameObject); b.BallAnim = S(6); b.StaticAnim = S(5); });
+        var ballZ = Shot<_PlasmaBallz>("PlasmaBallz").Wire(b => { b.Fire = prefabs["FireZ"]; b.sfx_charge = Src(b.gameObject); b.sfx_shock = Src(b.gameObject); b.sfx_wave = Src(b.gameObject); b.BallAnim = S(6); b.StaticAnim = S(5); });
+        var shot = Shot<_PlasmaShoot>("PlasmaShoot").Wire(b => { b.Fire = prefabs["Fire"]; b.sfx_charge = Src(b.gameObject); b.sfx_shock = Src(b.gameObject); b.sfx_wave = Src(b.gameObject); b.BallAnim = S(6); b.StaticAnim = S(5); });
+        var forced = Shot<_PlasmaShootSideForced>("PlasmaSide", "Ball2").Wire(b => { b.Ball2 = Child(b.gameObject, "Ball2"); b.Fire = prefabs["Fire"]; b.sfx_charge = Src(b.gameObject); b.sfx_shock = Src(b.gameObject); b.sfx_wave = Src(b.gameObject); b.BallAnim = S(6); b.StaticAnim = S(5); });
 
         MonoBehaviour[] attacks =
         {
-            boss.AddComponent<DarkMoony_atk_Clone>().With(a => { a.anim = S(1); a.BeamPrefab = Beam(); a.ProjectilePrefab = projectile; a.TeleportPrefab = tele; a._SubCore = SubCore(); }),
-            boss.AddComponent<DarkMoony_atk_Explosion>().With(a => { a.anim = S(3); a.BigBang = bang; a.WalkAnim = S(6); a.jump_sfx = Src(boss); a.sfx_explosion = Src(boss); }),
-            boss.AddComponent<DarkMoony_atk_PlasmaFan>().With(a => { a.anim = S(1); a._Fan = fan; a._Projectile = ballZ.gameObject; }),
-            boss.AddComponent<DarkMoony_atk_PlasmaPull>().With(a => { a.anim = S(3); a.plasma = Prefab("Plasma", "Ball"); a.sfx = Src(boss); a.jump_sfx = Src(boss); a.WalkAnim = S(6); a.sfx_bzz = new AudioClip("bzz"); a.sfx_brreshshshhhhh = new AudioClip("brr"); }),
-            boss.AddComponent<DarkMoony_atk_PlasmaShoot>().With(a => { a.anim = S(2); a.PlasmaBall = shot.gameObject; }),
-            boss.AddComponent<DarkMoony_atk_PlasmaShootSideForced>().With(a => { a.anim = S(2); a.sfx_die = Src(boss); a.PlasmaBall = forced.gameObject; a.TeleportPrefab = tele; a.ClonePrefab = Prefab("Clone", "Name"); }),
-            boss.AddComponent<DarkMoony_atk_Run>().With(a => { a.anim = S(1); a.line = Off(Make("QuickDash_line")); a.hitbox = Off(Make("QuickDash_hitbox")); a.flash = GameObject.Find("/Flash"); a.slash = Src(boss); }),
+            boss.AddComponent<DarkMoony_atk_Clone>().Wire(a => { a.anim = S(1); a.BeamPrefab = Beam(); a.ProjectilePrefab = projectile; a.TeleportPrefab = tele; a._SubCore = SubCore(); }),
+            boss.AddComponent<DarkMoony_atk_Explosion>().Wire(a => { a.anim = S(3); a.BigBang = bang; a.WalkAnim = S(6); a.jump_sfx = Src(boss); a.sfx_explosion = Src(boss); }),
+            boss.AddComponent<DarkMoony_atk_PlasmaFan>().Wire(a => { a.anim = S(1); a._Fan = fan; a._Projectile = ballZ.gameObject; }),
+            boss.AddComponent<DarkMoony_atk_PlasmaPull>().Wire(a => { a.anim = S(3); a.plasma = Prefab("Plasma", "Ball"); a.sfx = Src(boss); a.jump_sfx = Src(boss); a.WalkAnim = S(6); a.sfx_bzz = new AudioClip("bzz"); a.sfx_brreshshshhhhh = new AudioClip("brr"); }),
+            boss.AddComponent<DarkMoony_atk_PlasmaShoot>().Wire(a => { a.anim = S(2); a.PlasmaBall = shot.gameObject; }),
+            boss.AddComponent<DarkMoony_atk_PlasmaShootSideForced>().Wire(a => { a.anim = S(2); a.sfx_die = Src(boss); a.PlasmaBall = forced.gameObject; a.TeleportPrefab = tele; a.ClonePrefab = Prefab("Clone", "Name"); }),
+            boss.AddComponent<DarkMoony_atk_Run>().Wire(a => { a.anim = S(1); a.line = Off(Make("QuickDash_line")); a.hitbox = Off(Make("QuickDash_hitbox")); a.flash = GameObject.Find("/Flash"); a.slash = Src(boss); }),
         };
 
         var canvas = Make("Canvas");
         foreach (var n in new[] { "Life", "WeaponUnlocked2", "Timer_3", "Timer_2", "Timer_1", "Timer" }) Make(n, canvas).AddComponent<Image>();
         var profile = ScriptableObject.CreateInstance<VolumeProfile>();
-        profile.components.Add(ScriptableObject.CreateInstance<Vignette>().With(v => v.intensity.value = 0.4f));
+        profile.components.Add(ScriptableObject.CreateInstance<Vignette>().Wire(v => v.intensity.value = 0.4f));
         Make("Post-Processing", GameObject.Find("/Globals")).AddComponent<Volume>().profile = profile;
         Killed<_DarkMoonyKilled>((k, go) => { k.chialage = Src(go); k.kirbymusic = Src(go); k.herewego = Src(go); });
 
-        return boss.AddComponent<DarkMoony_core>().With(c =>
+        return boss.AddComponent<DarkMoony_core>().Wire(c =>
         {
             c.attackList = attacks; c.darkmoony_sr = boss.GetComponent<SpriteRenderer>(); c.protect_audio = Src(boss); c.sfx_laugh = Src(boss);
             c.UIcontainer = Ui(); c.TeleportPrefab = tele; c.KilledBoss = killed;
@@ -418,7 +418,7 @@ public class DarkMoonyTests : FinalBossTest
         var core = DarkMoony();
         var ex = Prefab("Explosion", "Boom");
         Child(ex, "Boom").AddComponent<BoxCollider2D>();
-        ex.AddComponent<_Explosion>().With(e => { e.Explosion = Child(ex, "Boom"); e.Explosion_sfx = Src(ex); e.explosionAnim = S(12); });
+        ex.AddComponent<_Explosion>().Wire(e => { e.Explosion = Child(ex, "Boom"); e.Explosion_sfx = Src(ex); e.explosionAnim = S(12); });
         SpawnAndAssertCleared(new[] { "BigBang", "Fan", "PlasmaBallz", "FireZ", "PlasmaShoot", "Fire", "PlasmaSide", "Projectilez", "Beam", "Explosion" },
             core.transform, () => DarkMoony_core.bossHP = 0);
     }
