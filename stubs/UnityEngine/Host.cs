@@ -53,6 +53,7 @@ namespace UnityEngine
             AwakePending();
             float dt = 0.02f * Time.timeScale;
             frame++;
+            StartPending();
             if (Time.timeScale > 0)
             {
                 time += dt;
@@ -63,8 +64,7 @@ namespace UnityEngine
             }
             unscaledTime += 0.02;
             Time.deltaTime = dt; Time.unscaledDeltaTime = 0.02f;
-            foreach (var mb in Runnable().Where(m => !m.started).ToList())
-                if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
+            StartPending();
             foreach (var mb in Runnable()) if (mb.started) Call(mb, "Update");
             Resume(c => c.waitingOn == null ? c.resumeFrame <= frame
                 : c.waitingOn is WaitForSeconds ? c.resumeAt <= time + 1e-6
@@ -91,6 +91,13 @@ namespace UnityEngine
                 foreach (var go in objects.Where(g => g.transform.parent == null && !g.isAsset && !g.keptOnLoad).ToList()) DestroyNow(go);
                 SceneManager.Loaded(name);
             }
+        }
+
+        // Start runs before a behaviour's first FixedUpdate and before its first Update.
+        static void StartPending()
+        {
+            foreach (var mb in Runnable().Where(m => !m.started).ToList())
+                if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
         }
 
         static List<MonoBehaviour> Runnable() => behaviours.Where(m => !m.destroyed && m.isActiveAndEnabled && m.awoken).ToList();
