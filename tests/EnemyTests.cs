@@ -189,7 +189,7 @@ public class EnemyTests : GameTest
         var thrower = Enemy<burgerTimeGrenade>(new Vector3(0, 5, 0));
         thrower.projectile = Grenade();
         Show(thrower.gameObject);
-        Host.Frame(22);
+        Host.Frame(21);
         var g = All<BurgerEnemy>().Single();
         Show(thrower.gameObject, false);
         var rb = g.GetComponent<Rigidbody2D>();
