@@ -342,6 +342,12 @@ namespace UnityEngine
         {
             var copy = (Component)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null);
             if (copy is MonoBehaviour mb) { mb.awoken = mb.started = mb.onEnableCalled = false; }
+            if (copy is Renderer r) r.ownMaterial = null;
+            // The engine's own collections (played clips, animator parameters) belong to each clone.
+            for (var t = c.GetType(); t != null; t = t.BaseType)
+                if (t.Assembly == typeof(Host).Assembly)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.GetValue(copy) is ICollection coll && f.FieldType.IsGenericType) f.SetValue(copy, Activator.CreateInstance(f.FieldType, coll));
             return copy;
         }
 

@@ -36,7 +36,9 @@ namespace UnityEngine
         public Material sharedMaterial;
         /// <summary>Set by the host: whether a camera sees it.</summary>
         public bool isVisible;
-        public Material material { get => sharedMaterial ??= new Material(); set => sharedMaterial = value; }
+        internal Material ownMaterial;
+        /// <summary>This renderer's own copy of its material, made on first use, as in Unity.</summary>
+        public Material material { get => ownMaterial ??= sharedMaterial = new Material(sharedMaterial); set => ownMaterial = sharedMaterial = value; }
         public Bounds bounds => new Bounds(transform.position, Vector3.Scale(this is SpriteRenderer s ? (Vector3)s.size : Vector3.one, transform.lossyScale));
     }
 
