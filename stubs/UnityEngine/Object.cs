@@ -81,6 +81,16 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            if (type == typeof(RectTransform) && !(transform is RectTransform))
+            {
+                // A RectTransform takes the place of the plain Transform, as in Unity.
+                var old = transform;
+                var rt = new RectTransform { gameObject = this, localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale, parentT = old.parentT, children = old.children };
+                components[0] = rt;
+                if (old.parentT != null) old.parentT.children[old.parentT.children.IndexOf(old)] = rt;
+                foreach (var child in rt.children) child.parentT = rt;
+                return rt;
+            }
             var c = AddComponentInternal(type);
             if (c is MonoBehaviour mb) Host.Created(mb);
             return c;
