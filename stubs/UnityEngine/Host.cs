@@ -57,14 +57,14 @@ namespace UnityEngine
             {
                 time += dt;
                 Time.deltaTime = dt;
+                StartPending();
                 foreach (var rb in Live<Rigidbody2D>()) rb.Step(dt);
                 foreach (var mb in Runnable()) Call(mb, "FixedUpdate");
                 Resume(c => c.waitingOn is WaitForFixedUpdate);
             }
             unscaledTime += 0.02;
             Time.deltaTime = dt; Time.unscaledDeltaTime = 0.02f;
-            foreach (var mb in Runnable().Where(m => !m.started).ToList())
-                if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
+            StartPending();
             foreach (var mb in Runnable()) if (mb.started) Call(mb, "Update");
             Resume(c => c.waitingOn == null ? c.resumeFrame <= frame
                 : c.waitingOn is WaitForSeconds ? c.resumeAt <= time + 1e-6
@@ -91,6 +91,13 @@ namespace UnityEngine
                 foreach (var go in objects.Where(g => g.transform.parent == null && !g.isAsset && !g.keptOnLoad).ToList()) DestroyNow(go);
                 SceneManager.Loaded(name);
             }
+        }
+
+        // As in Unity, Start runs before the behaviour's first FixedUpdate as well as its first Update.
+        static void StartPending()
+        {
+            foreach (var mb in Runnable().Where(m => !m.started).ToList())
+                if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Message(mb, "Start", null); }
         }
 
         static List<MonoBehaviour> Runnable() => behaviours.Where(m => !m.destroyed && m.isActiveAndEnabled && m.awoken).ToList();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics, plain: Rigidbody2D integrates its velocity (with gravity) each fixed step;
 // there is no collision detection, the host delivers contacts by sending the trigger and collision messages.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -36,9 +37,17 @@ namespace UnityEngine
         public void MovePosition(Vector2 p) { moveTo = p; }
         public void MoveRotation(float angle) { rotation = angle; }
 
+        // Bodies move in world space: a simulated body under this one in the hierarchy is not carried along.
         internal void Step(float dt)
         {
             if (!simulated || bodyType == RigidbodyType2D.Static) return;
+            var riders = GetComponentsInChildren<Rigidbody2D>(true).Where(r => r != this && r.simulated && r.bodyType != RigidbodyType2D.Static).Select(r => (r, r.position)).ToList();
+            Move(dt);
+            foreach (var (r, p) in riders) r.position = p;
+        }
+
+        void Move(float dt)
+        {
             if (moveTo != null) { position = moveTo.Value; moveTo = null; return; }
             if (bodyType == RigidbodyType2D.Dynamic) linearVelocity += new Vector2(0, -9.81f * gravityScale * dt);
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) linearVelocity.x = 0;
