@@ -85,7 +85,7 @@ public class StageObjectTests : GameTest
         Hit(bus.gameObject, player);
         Host.Run(1f);
         float driven = bus.transform.position.x - 10;
-        Assert.InRange(driven, 2.9f, 3f);
+        Assert.InRange(driven, 2.9f, 3.01f);
         Assert.Equal(10 + driven, player.transform.position.x, 3);
         Assert.True(bus.GetComponent<Animator>().GetBool("isMoving"));
         Assert.Equal(new[] { "pepsiman" }, Played(bus.audiosource));
@@ -122,14 +122,15 @@ public class StageObjectTests : GameTest
         Assert.Same(slowpoke.floor.transform, player.transform.parent);
         Host.Run(1f);
         float walked = slowpoke.transform.position.x;
-        Assert.InRange(walked, 1.15f, 1.2f);
-        Assert.Equal(walked, player.transform.position.x, 3);
+        Assert.InRange(walked, 1.15f, 1.21f);
+        float carried = player.transform.position.x;
+        Assert.Equal(walked - 1.2f * 0.02f, carried, 4);
         Assert.True(slowpoke.GetComponent<Animator>().GetBool("isMoving"));
 
         Hit(slowpoke.gameObject, player, "OnCollisionExit2D");
         Assert.Equal("Character", player.transform.parent.name);
         Host.Run(1f);
-        Assert.Equal(walked, player.transform.position.x, 3);
+        Assert.Equal(carried, player.transform.position.x);
         Assert.True(slowpoke.transform.position.x > walked + 1);
     }
 

@@ -53,13 +53,13 @@ namespace UnityEngine
             AwakePending();
             float dt = 0.02f * Time.timeScale;
             frame++;
+            if (Time.timeScale > 0) time += dt;
+            Time.deltaTime = dt;
+            StartPending();
             if (Time.timeScale > 0)
             {
-                time += dt;
-                Time.deltaTime = dt;
-                StartPending();
+                foreach (var mb in Runnable()) if (mb.started) Call(mb, "FixedUpdate");
                 foreach (var rb in Live<Rigidbody2D>()) rb.Step(dt);
-                foreach (var mb in Runnable()) Call(mb, "FixedUpdate");
                 Resume(c => c.waitingOn is WaitForFixedUpdate);
             }
             unscaledTime += 0.02;
@@ -93,7 +93,7 @@ namespace UnityEngine
             }
         }
 
-        // As in Unity, Start runs before the behaviour's first FixedUpdate as well as its first Update.
+        // Start runs before a behaviour's first FixedUpdate and before its first Update.
         static void StartPending()
         {
             foreach (var mb in Runnable().Where(m => !m.started).ToList())
