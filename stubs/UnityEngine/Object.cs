@@ -81,22 +81,21 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform) && !(transform is RectTransform)) return ToRectTransform();
+            if (type == typeof(RectTransform) && !(transform is RectTransform))
+            {
+                // A RectTransform takes the place of the plain Transform, as in Unity.
+                var old = transform;
+                var rt = new RectTransform { gameObject = this, localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale, parentT = old.parentT, children = old.children };
+                components[0] = rt;
+                if (old.parentT != null) old.parentT.children[old.parentT.children.IndexOf(old)] = rt;
+                foreach (var child in rt.children) child.parentT = rt;
+                return rt;
+            }
             var c = AddComponentInternal(type);
             if (c is MonoBehaviour mb) Host.Created(mb);
             return c;
         }
 
-        // As in Unity, adding a RectTransform replaces the object's Transform, keeping its place in the hierarchy.
-        Component ToRectTransform()
-        {
-            var old = transform;
-            var rt = new RectTransform { gameObject = this, localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale, parentT = old.parentT, children = old.children };
-            if (old.parentT != null) old.parentT.children[old.parentT.children.IndexOf(old)] = rt;
-            foreach (var child in rt.children) child.parentT = rt;
-            components[0] = rt;
-            return rt;
-        }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
