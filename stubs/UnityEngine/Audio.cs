@@ -15,9 +15,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time, spatialBlend, panStereo;
-        public bool loop, mute, playOnAwake = true;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
+        public float volume = 1f, pitch = 1f, time;
+        public bool loop;
         /// <summary>Every clip started on this source, in order (the last PlayOneShot clip included).</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
         public double scheduledAt;
@@ -28,10 +27,8 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c) { playing = true; played.Add(c); }
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
         public void PlayScheduled(double time) { scheduledAt = time; Play(); }
-        public void SetScheduledEndTime(double time) { }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = true; }
     }
 
     public static class AudioListener
@@ -69,7 +66,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() => name != null;
         public GameObject[] GetRootGameObjects() => Host.Roots();
     }
 

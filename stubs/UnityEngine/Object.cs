@@ -31,7 +31,6 @@ namespace UnityEngine
             if (obj == null) return;
             Host.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (obj != null) Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -171,8 +170,6 @@ namespace UnityEngine
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-        public void SetSiblingIndex(int i) { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(Math.Min(i, parentT.children.Count), this); } }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 TransformPoint(Vector3 p)
@@ -209,7 +206,6 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
         public void Translate(Vector3 v, Space space = Space.Self) => position += space == Space.Self ? rotation * v : v;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 euler, Space space = Space.Self)
@@ -311,15 +307,11 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.owner == this && c.routine == routine);
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(c => c == routine);
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.owner == this && c.methodName == methodName);
-        public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.Invoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Host.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

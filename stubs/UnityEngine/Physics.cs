@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         public Vector2 linearVelocity;
         public Vector2 velocity { get => linearVelocity; set => linearVelocity = value; }
-        public float angularVelocity, gravityScale = 1f, mass = 1f, linearDamping, angularDamping, drag, inertia = 1f;
+        public float angularVelocity, gravityScale = 1f, mass = 1f, inertia = 1f;
         public RigidbodyType2D bodyType;
         public RigidbodyConstraints2D constraints;
         public bool simulated = true, freezeRotation;
@@ -35,7 +35,6 @@ namespace UnityEngine
             angularVelocity += torque / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
         public void MovePosition(Vector2 p) { moveTo = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
 
         // Bodies move in world space: a simulated body under this one in the hierarchy is not carried along.
         internal void Step(float dt)
@@ -60,20 +59,17 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger, usedByEffector;
+        public bool isTrigger;
         public Vector2 offset;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; public float edgeRadius; }
+    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
     public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
-    public class CapsuleCollider2D : Collider2D { public Vector2 size = Vector2.one; }
     public class PolygonCollider2D : Collider2D { }
-    public class EdgeCollider2D : Collider2D { }
 
     public class AreaEffector2D : Behaviour
     {
-        public float forceAngle, forceMagnitude, forceVariation, drag, angularDrag;
-        public bool useGlobalAngle;
+        public float forceAngle, forceMagnitude;
     }
 
     /// <summary>A contact, as the physics engine would hand it to OnCollisionEnter2D; the host makes it.</summary>
@@ -85,6 +81,5 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Vector2 relativeVelocity;
     }
 }

@@ -9,9 +9,6 @@ namespace UnityEngine
         public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
-    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -24,15 +21,12 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => floats[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var v) ? v : Color.white;
         public void SetColor(string name, Color value) => colors[name] = value;
-        public bool HasProperty(string name) => floats.ContainsKey(name) || colors.ContainsKey(name);
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
         public Material sharedMaterial;
         /// <summary>Set by the host: whether a camera sees it.</summary>
         public bool isVisible;
@@ -46,26 +40,17 @@ namespace UnityEngine
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
         public Vector2 size = Vector2.one;
     }
 
-    public class LineRenderer : Renderer { }
-
-    public class Camera : Behaviour
-    {
-        public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public Color backgroundColor;
-        public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-    }
+    public class Camera : Behaviour { }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
 
@@ -74,11 +59,9 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public bool isPlaying { get; private set; }
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { isPlaying = false; }
-        public bool isEmitting => isPlaying;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Clear() { }
-        public void Emit(int count) { }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -92,13 +75,8 @@ namespace UnityEngine
         public string playedState;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public bool IsTriggerSet(string name) => GetBool(name);
         public void Play(string stateName) { playedState = stateName; }
         public void Play(string stateName, int layer, float normalizedTime = 0f) { playedState = stateName; }
     }

@@ -13,22 +13,9 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount => Host.frame;
     }
 
-    public enum KeyCode
-    {
-        None, Backspace, Tab, Return, Escape, Space, Delete,
-        UpArrow, DownArrow, RightArrow, LeftArrow,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPlus, KeypadMinus, Plus, Minus, Equals,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
-        JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
-        JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
-    }
+    public enum KeyCode { None, Backspace, Escape, Equals, Minus, JoystickButton7 }
 
     /// <summary>Buttons, keys and axes as the host sets them for the coming frame.</summary>
     public static class Input
@@ -59,10 +46,8 @@ namespace UnityEngine
         }
 
         public static bool GetButtonDown(string name) => held.Contains(name) && !heldLast.Contains(name);
-        public static bool GetButtonUp(string name) => !held.Contains(name) && heldLast.Contains(name);
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetKeyDown(KeyCode key) => GetButtonDown(KeyName(key));
-        public static bool GetKeyUp(KeyCode key) => GetButtonUp(KeyName(key));
         public static bool GetKey(KeyCode key) => GetButton(KeyName(key));
         public static bool GetKeyDown(string key) => GetButtonDown(key.ToLowerInvariant());
         public static bool GetKey(string key) => GetButton(key.ToLowerInvariant());
@@ -77,7 +62,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetFloat(string key, float value) => prefs[key] = value;
         public static void SetString(string key, string value) => prefs[key] = value;
@@ -97,7 +81,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static void Quit() { }
     }
 
     public struct LayerMask
@@ -114,7 +97,6 @@ namespace UnityEngine
         public static Color color;
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public class PropertyAttribute : Attribute { }

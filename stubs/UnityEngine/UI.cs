@@ -7,37 +7,19 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 sizeDelta, anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta;
     }
-    public class Canvas : Behaviour { public int sortingOrder; }
 }
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
-    {
-        public Color color = Color.white;
-        public Material material;
-        public RectTransform rectTransform => transform as RectTransform;
-    }
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-        public float fillAmount = 1f;
-    }
-    public class Text : Graphic { public string text; }
+    public class Graphic : Behaviour { public Color color = Color.white; }
+    public class Image : Graphic { public Sprite sprite; }
 }
 
 namespace TMPro
 {
-    public class TMP_Text : UnityEngine.UI.Graphic
-    {
-        public string text;
-        public int maxVisibleCharacters = 99999;
-        public float fontSize = 36f;
-    }
-    public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
+    public class TextMeshProUGUI : UnityEngine.UI.Graphic { public string text; }
 }
 
 namespace UnityEngine.Tilemaps
@@ -51,12 +33,9 @@ namespace UnityEngine.Tilemaps
         public Color color = Color.white;
         public void SetTile(Vector3Int position, TileBase tile) { if (tile == null) tiles.Remove(position); else tiles[position] = tile; }
         public TileBase GetTile(Vector3Int position) => tiles.TryGetValue(position, out var t) ? t : null;
-        public bool HasTile(Vector3Int position) => tiles.ContainsKey(position);
-        public void ClearAllTiles() => tiles.Clear();
         public int tileCount => tiles.Count;
     }
     public class TilemapRenderer : Renderer { }
-    public class TilemapCollider2D : Collider2D { }
 }
 
 namespace UnityEngine.Rendering
@@ -65,11 +44,8 @@ namespace UnityEngine.Rendering
     public class VolumeParameter<T>
     {
         public T value;
-        public bool overrideState;
-        public void Override(T v) { value = v; overrideState = true; }
     }
     public class ClampedFloatParameter : VolumeParameter<float> { }
-    public class ColorParameter : VolumeParameter<Color> { }
 
     public class VolumeProfile : ScriptableObject
     {
@@ -83,8 +59,7 @@ namespace UnityEngine.Rendering
     }
     public class Volume : Behaviour
     {
-        public VolumeProfile profile, sharedProfile;
-        public float weight = 1f;
+        public VolumeProfile profile;
     }
 }
 
@@ -93,16 +68,14 @@ namespace UnityEngine.Rendering.Universal
     public class Vignette : VolumeComponent
     {
         public ClampedFloatParameter intensity = new ClampedFloatParameter();
-        public ClampedFloatParameter smoothness = new ClampedFloatParameter();
-        public ColorParameter color = new ColorParameter();
     }
     public class Light2D : Behaviour
     {
-        public float intensity = 1f, pointLightOuterRadius = 1f, pointLightInnerRadius, falloffIntensity = 0.5f;
+        public float intensity = 1f;
         public Color color = Color.white;
     }
     public class PixelPerfectCamera : Behaviour
     {
-        public int assetsPPU = 100, refResolutionX = 320, refResolutionY = 180;
+        public int assetsPPU = 100;
     }
 }
