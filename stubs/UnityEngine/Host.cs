@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour mb, string method, double at, float repeat)> invokes = new List<(MonoBehaviour, string, double, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         internal static bool inFrame;
-        internal static double time, unscaledTime;
+        internal static double time;
         internal static int frame;
         internal static string sceneToLoad;
 
@@ -27,7 +27,7 @@ namespace UnityEngine
         public static void Reset(string sceneName = "")
         {
             objects.Clear(); behaviours.Clear(); pendingAwake.Clear(); coroutines.Clear(); destroys.Clear(); invokes.Clear();
-            time = unscaledTime = 0; frame = 0; sceneToLoad = null; inFrame = false;
+            time = 0; frame = 0; sceneToLoad = null; inFrame = false;
             Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.deltaTime = 0f;
             SceneManager.Reset(sceneName);
             Input.Reset(); PlayerPrefs.DeleteAll(); AudioListener.volume = 1f;
@@ -62,16 +62,13 @@ namespace UnityEngine
                 foreach (var rb in Live<Rigidbody2D>()) rb.Step(dt);
                 Resume(c => c.waitingOn is WaitForFixedUpdate);
             }
-            unscaledTime += 0.02;
-            Time.deltaTime = dt; Time.unscaledDeltaTime = 0.02f;
             StartPending();
             foreach (var mb in Runnable()) if (mb.started) Call(mb, "Update");
             Resume(c => c.waitingOn == null ? c.resumeFrame <= frame
                 : c.waitingOn is WaitForSeconds ? c.resumeAt <= time + 1e-6
-                : c.waitingOn is WaitForSecondsRealtime ? c.resumeAt <= unscaledTime + 1e-6
                 : c.waitingOn is CustomYieldInstruction y ? !y.keepWaiting
                 : c.waitingOn is Coroutine o ? o.done
-                : !(c.waitingOn is WaitForFixedUpdate || c.waitingOn is WaitForEndOfFrame));
+                : !(c.waitingOn is WaitForFixedUpdate));
             foreach (var inv in invokes.Where(i => i.at <= time + 1e-6).ToList())
             {
                 invokes.Remove(inv);
@@ -81,7 +78,6 @@ namespace UnityEngine
             }
             foreach (var mb in Runnable()) if (mb.started) Call(mb, "LateUpdate");
             DG.Tweening.DOTween.ManualUpdate(dt, 0.02f);
-            Resume(c => c.waitingOn is WaitForEndOfFrame);
             foreach (var d in destroys.Where(d => d.at <= time + 1e-6).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
             inFrame = false;
             Input.EndFrame();
@@ -155,7 +151,7 @@ namespace UnityEngine
 
         internal static IEnumerable<T> Live<T>() where T : Object
         {
-            if (typeof(T) == typeof(GameObject)) return objects.Where(g => !g.destroyed && !g.isAsset && g.activeInHierarchy && !g.IsAsset).Cast<T>().ToList();
+            if (typeof(T) == typeof(GameObject)) return objects.Where(g => !g.destroyed && g.activeInHierarchy && !g.IsAsset).Cast<T>().ToList();
             return objects.Where(g => !g.destroyed && g.activeInHierarchy && !g.IsAsset)
                 .SelectMany(g => g.components).Where(c => !c.destroyed && c is T).Cast<T>().ToList();
         }
@@ -237,7 +233,6 @@ namespace UnityEngine
                 c.waitingOn = y;
                 c.resumeFrame = frame + 1;
                 if (y is WaitForSeconds w) c.resumeAt = time + w.seconds;
-                if (y is WaitForSecondsRealtime r) c.resumeAt = unscaledTime + r.seconds;
                 if (y is CustomYieldInstruction cy && !cy.keepWaiting) continue;
                 return;
             }
@@ -261,7 +256,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour mb, string method, float delay, float repeat) => invokes.Add((mb, method, time + delay, repeat));
         internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.mb == mb && i.method == method);
 
         // Destroy
         internal static void ScheduleDestroy(Object obj, float delay)

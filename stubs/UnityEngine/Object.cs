@@ -257,9 +257,7 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -272,12 +270,6 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -309,9 +301,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.owner == this && c.methodName == methodName);
 
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time, -1f);
-        public void CancelInvoke() => Host.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
     }
 
     public class ScriptableObject : Object

@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float time => (float)Host.time;
-        public static float unscaledTime => (float)Host.unscaledTime;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
     }
 
