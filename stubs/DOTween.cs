@@ -129,7 +129,7 @@ namespace DG.Tweening
 
         // Host entry point: called by the player loop once per frame after LateUpdate. deltaTime is
         // scaled (0 while paused). Tweens made during this call start on the next one.
-        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+        public static void ManualUpdate(float deltaTime)
         {
             for (int i = 0, n = tweens.Count; i < n && i < tweens.Count; i++)
             {

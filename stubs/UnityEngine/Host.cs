@@ -77,7 +77,7 @@ namespace UnityEngine
                 Message(inv.mb, inv.method, null);
             }
             foreach (var mb in Runnable()) if (mb.started) Call(mb, "LateUpdate");
-            DG.Tweening.DOTween.ManualUpdate(dt, 0.02f);
+            DG.Tweening.DOTween.ManualUpdate(dt);
             foreach (var d in destroys.Where(d => d.at <= time + 1e-6).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
             inFrame = false;
             Input.EndFrame();
