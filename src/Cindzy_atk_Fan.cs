@@ -91,8 +91,10 @@ public class Cindzy_atk_Fan : MonoBehaviour
 
         transform.localRotation = Quaternion.Euler(0, 0, 0);
         GetComponent<SpriteRenderer>().sprite = null;
-        // Reattaches the name plate that was detached during the spin, found by its root path.
+        // Reattaches the name plate that was detached during the spin, found by its root path, and
+        // stops its move tween in case it has not completed yet.
         GameObject.Find("/Name").transform.parent = transform;
+        transform.Find("Name").DOKill();
         transform.Find("Name").transform.localPosition = new Vector2(0, 0.75f);
         transform.Find("Name").GetComponent<SpriteRenderer>().sprite = null;
 

@@ -108,9 +108,8 @@ public class Cindzy_atk_Run : MonoBehaviour
         _Symphony.transform.DOMoveX(10, 0.1f).SetEase(Ease.Linear).OnComplete(() => { hitbox.SetActive(false); _Symphony.transform.position = new Vector3(10, 8, 0); GamePad.SetVibration(0, 0, 0); });
 
         yield return new WaitForSeconds(0.6f);
-        // This shrinks the boss's own sword again, not the partner's; the partner is removed by
-        // Destroy after the teleport.
-        transform.Find("Sword").gameObject.transform.DOScale(new Vector3(0, 0, 1), 0.4f).SetEase(Ease.InOutBack);
+        // Sheathes the partner's sword before it is removed by Destroy after the teleport.
+        _Symphony.transform.Find("Sword").gameObject.transform.DOScale(new Vector3(0, 0, 1), 0.4f).SetEase(Ease.InOutBack);
         Instantiate(TeleportPrefab, new Vector2(10, transform.position.y - 0.5f), Quaternion.identity);
         yield return new WaitForSeconds(0.3f);
 

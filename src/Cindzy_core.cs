@@ -56,7 +56,7 @@ public class Cindzy_core : MonoBehaviour {
         // Shurikens are destroyed on a damaging hit only; blocked ones are left as they are.
         if(other.gameObject.tag == "PacaneShuriken"){
             if (damageProtected == false){
-                getAHit = Config.Weapon_PacaneShuriken_Damage;
+                getAHit += Config.Weapon_PacaneShuriken_Damage;
                 Destroy(other.gameObject);
             StartCoroutine(DamageFlash());}
             else {
@@ -65,7 +65,7 @@ public class Cindzy_core : MonoBehaviour {
         }
         if(other.gameObject.tag == "BurgerNade"){
             if (damageProtected == false){
-                getAHit = Config.Weapon_BurgerGrenade_Damage;
+                getAHit += Config.Weapon_BurgerGrenade_Damage;
                 StartCoroutine(DamageFlash());
             }
             else {
@@ -86,8 +86,8 @@ public class Cindzy_core : MonoBehaviour {
       Destroy(GameObject.Find("/QuickDash_line"));
       Destroy(GameObject.Find("/QuickDash_hitbox"));
       Destroy(GameObject.Find("/Flash"));
-      GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled = false;
-      GameObject.Find("/Saw2/Blade").GetComponent<CircleCollider2D>().enabled = false;
+      if(GameObject.Find("/Saw/Blade") != null) GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled = false;
+      if(GameObject.Find("/Saw2/Blade") != null) GameObject.Find("/Saw2/Blade").GetComponent<CircleCollider2D>().enabled = false;
       GameObject.Find("/Scenery/Saw3/Blade").GetComponent<CircleCollider2D>().enabled = false;
       GameObject.Find("/Scenery/Saw4/Blade").GetComponent<CircleCollider2D>().enabled = false;
       Instantiate(TeleportPrefab, (Vector2)transform.position - new Vector2(0f, 0.5f), Quaternion.identity);
@@ -111,7 +111,7 @@ public class Cindzy_core : MonoBehaviour {
 
   private void FixedUpdate(){
     // Damage is applied here, not in the trigger, and only while the player is alive; hits landing
-    // in one step overwrite getAHit, so only the last counts.
+    // in one step add up in getAHit.
     if(Config.Health > 0 && getAHit > 0){
         bossHP -= getAHit;
         getAHit = 0;

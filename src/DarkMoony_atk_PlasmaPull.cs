@@ -123,7 +123,7 @@ public class DarkMoony_atk_PlasmaPull : MonoBehaviour
     {
         float timer = 0f;
         GameObject player = Config.Character;
-        var rb = player.GetComponent<Rigidbody2D>();
+        var rb = player != null ? player.GetComponent<Rigidbody2D>() : null;
         Transform ball = plasmaCenter.Find("Ball");
 
         while (timer < duration)

@@ -77,8 +77,8 @@ public class DarkMoony_core : MonoBehaviour
             if (!damageProtected)
             {
                 // Damage is only stored here and is applied in FixedUpdate. A second hit in the
-                // same physics step overwrites the first instead of adding to it.
-                getAHit = Config.Weapon_PacaneShuriken_Damage;
+                // same physics step adds to the first.
+                getAHit += Config.Weapon_PacaneShuriken_Damage;
                 Destroy(other.gameObject);
                 StartCoroutine(DamageFlash());
             }
@@ -92,7 +92,7 @@ public class DarkMoony_core : MonoBehaviour
         {
             if (!damageProtected)
             {
-                getAHit = Config.Weapon_BurgerGrenade_Damage;
+                getAHit += Config.Weapon_BurgerGrenade_Damage;
                 StartCoroutine(DamageFlash());
             }
             else

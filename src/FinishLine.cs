@@ -24,7 +24,7 @@ public class FinishLine : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D other)
     {
         // A player who dies on the goal does not complete the level.
-        if (Config.Health > 0 && other.gameObject.tag == "Player")
+        if (Config.Health > 0 && other.gameObject.tag == "Player" && !Config.levelCompleted)
         {
             StartCoroutine(FinishAnimation());
         }
@@ -33,8 +33,8 @@ public class FinishLine : MonoBehaviour
     IEnumerator FinishAnimation()
     {
         GameObject.Find("/Character/Sprite/EfouerringCheck").SetActive(false);
-        // Health is restored to 3 on completion. OnTriggerEnter2D can fire again while the
-        // animation runs, which would start a second copy of it.
+        // Health is restored to 3 on completion. levelCompleted keeps OnTriggerEnter2D from
+        // starting a second copy while the animation runs.
         Config.Health = 3;
         Config.levelCompleted = true;
         Movement.haveControl = false;

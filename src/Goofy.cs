@@ -76,8 +76,7 @@ public class Goofy : MonoBehaviour
             }
         }
 
-        // Only the latest hit before a physics step counts, since each trigger overwrites getAHit
-        // rather than adding to it.
+        // Every hit before a physics step counts, since each trigger adds to getAHit.
         if (getAHit > 0)
         {
             HP -= getAHit;
@@ -103,14 +102,14 @@ public class Goofy : MonoBehaviour
     {
         if (alive && other.gameObject.tag == "PacaneShuriken")
         {
-            getAHit = Config.Weapon_PacaneShuriken_Damage;
+            getAHit += Config.Weapon_PacaneShuriken_Damage;
             Destroy(other.gameObject);
             StartCoroutine(DamageFlash());
         }
 
         if (alive && other.gameObject.tag == "BurgerNade")
         {
-            getAHit = Config.Weapon_BurgerGrenade_Damage;
+            getAHit += Config.Weapon_BurgerGrenade_Damage;
             StartCoroutine(DamageFlash());
         }
     }

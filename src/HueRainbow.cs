@@ -42,7 +42,7 @@ public class HueRainbow : MonoBehaviour {
 
     void AnimateHueShift() {
         int dist = 359;
-        hueMaterial.DOFloat(dist, huePropertyName, lerpTime).SetLoops(-1, LoopType.Restart).SetEase(Ease.Linear);
+        hueMaterial.DOFloat(dist, huePropertyName, lerpTime).SetLoops(-1, LoopType.Restart).SetEase(Ease.Linear).SetLink(gameObject);
     }
 
     void Update() {

@@ -43,9 +43,8 @@ public class LinkDamage : MonoBehaviour
         if (alive && other.gameObject.tag == "PacaneShuriken")
         {
             getAHit = Config.Weapon_PacaneShuriken_Damage;
-            // Writing the child's getAHit directly means a second hit before its next physics step
-            // overwrites the first.
-            core.GetComponent<link>().getAHit = getAHit;
+            // Adds to the child's getAHit, so a second hit before its next physics step adds up.
+            core.GetComponent<link>().getAHit += getAHit;
             Destroy(other.gameObject);
             StartCoroutine(DamageFlash());
         }
@@ -53,7 +52,7 @@ public class LinkDamage : MonoBehaviour
         if (alive && other.gameObject.tag == "BurgerNade")
         {
             getAHit = Config.Weapon_BurgerGrenade_Damage;
-            core.GetComponent<link>().getAHit = getAHit;
+            core.GetComponent<link>().getAHit += getAHit;
             StartCoroutine(DamageFlash());
         }
     }

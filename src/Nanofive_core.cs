@@ -64,8 +64,8 @@ public class Nanofive_core : MonoBehaviour
             if (!damageProtected)
             {
                 // Damage is queued here and subtracted in FixedUpdate, so two hits in one physics
-                // step overwrite each other rather than adding up.
-                getAHit = Config.Weapon_PacaneShuriken_Damage;
+                // step add up.
+                getAHit += Config.Weapon_PacaneShuriken_Damage;
                 Destroy(other.gameObject);
                 StartCoroutine(DamageFlash());
             }
@@ -79,7 +79,7 @@ public class Nanofive_core : MonoBehaviour
             if (!damageProtected)
             {
                 // Unlike the shuriken, the grenade object is not destroyed on hit.
-                getAHit = Config.Weapon_BurgerGrenade_Damage;
+                getAHit += Config.Weapon_BurgerGrenade_Damage;
                 StartCoroutine(DamageFlash());
             }
             else
@@ -105,8 +105,8 @@ public class Nanofive_core : MonoBehaviour
             // longer hurt the player.
             GameObject.Find("/Scenery/Spîke/Square").GetComponent<BoxCollider2D>().enabled = false;
             GameObject.Find("/Scenery/Spîke/Square (1)").GetComponent<BoxCollider2D>().enabled = false;
-            GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled = false;
-            GameObject.Find("/Saw2/Blade").GetComponent<CircleCollider2D>().enabled = false;
+            if (GameObject.Find("/Saw/Blade") != null) GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled = false;
+            if (GameObject.Find("/Saw2/Blade") != null) GameObject.Find("/Saw2/Blade").GetComponent<CircleCollider2D>().enabled = false;
 
             // Clears every live attack instance, including ones spawned mid-animation, so no
             // hitbox outlives the boss.

@@ -81,8 +81,8 @@ public class Tashiro_core : MonoBehaviour
             if (!damageProtected)
             {
                 // Damage is only queued here and applied in FixedUpdate, so two hits in one
-                // physics step keep just the last value.
-                getAHit = Config.Weapon_PacaneShuriken_Damage;
+                // physics step add up.
+                getAHit += Config.Weapon_PacaneShuriken_Damage;
                 GameObject.Destroy(other.gameObject);
                 StartCoroutine(DamageFlash());
             }
@@ -94,7 +94,7 @@ public class Tashiro_core : MonoBehaviour
 
             if (!damageProtected)
             {
-                getAHit = Config.Weapon_BurgerGrenade_Damage;
+                getAHit += Config.Weapon_BurgerGrenade_Damage;
                 // Unlike the shuriken, the grenade is not destroyed here.
                 StartCoroutine(DamageFlash());
             }
@@ -120,8 +120,8 @@ public class Tashiro_core : MonoBehaviour
 
             //Destroy all attacks
 
-            GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled = false;
-            GameObject.Find("/Saw2/Blade").GetComponent<CircleCollider2D>().enabled = false;
+            if (GameObject.Find("/Saw/Blade") != null) GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled = false;
+            if (GameObject.Find("/Saw2/Blade") != null) GameObject.Find("/Saw2/Blade").GetComponent<CircleCollider2D>().enabled = false;
             GameObject.Find("/Scenery/Saw3/Blade").GetComponent<CircleCollider2D>().enabled = false;
             GameObject.Find("/Scenery/Saw4/Blade").GetComponent<CircleCollider2D>().enabled = false;
 

@@ -64,7 +64,7 @@ public class Watson_core : MonoBehaviour {
 
 				// Damage is stored and applied in FixedUpdate, so only one pending hit counts per
 				// physics tick.
-				getAHit = Config.Weapon_PacaneShuriken_Damage;
+				getAHit += Config.Weapon_PacaneShuriken_Damage;
 				Destroy(other.gameObject);
 				StartCoroutine(DamageFlash());
 
@@ -81,7 +81,7 @@ public class Watson_core : MonoBehaviour {
 
 			if(!damageProtected){
 
-				getAHit = Config.Weapon_BurgerGrenade_Damage;
+				getAHit += Config.Weapon_BurgerGrenade_Damage;
 				StartCoroutine(DamageFlash());
 
 			}else{

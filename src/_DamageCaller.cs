@@ -18,19 +18,19 @@ public class _DamageCaller : MonoBehaviour {
     // Hits after death are ignored so HP cannot go further negative.
     if(Cindzy_core.bossHP > 0){
       if(other.gameObject.tag == "PacaneShuriken"){
-          getAHit = Config.Weapon_PacaneShuriken_Damage;
+          getAHit += Config.Weapon_PacaneShuriken_Damage;
           Destroy(other.gameObject);
         StartCoroutine(DamageFlash());
       }
       if(other.gameObject.tag == "BurgerNade"){
-          getAHit = Config.Weapon_BurgerGrenade_Damage;
+          getAHit += Config.Weapon_BurgerGrenade_Damage;
         StartCoroutine(DamageFlash());
       }
     }
   }
 
   private void FixedUpdate(){
-    // Damage is applied in the physics step; several hits in one step keep only the last value.
+    // Damage is applied in the physics step; several hits in one step add up.
     if(getAHit > 0){
         Cindzy_core.bossHP -= getAHit;
         getAHit = 0;

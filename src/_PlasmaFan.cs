@@ -43,7 +43,7 @@ public class _PlasmaFan : MonoBehaviour
         {
             GetComponent<SpriteRenderer>().sprite = anim[i];
             yield return new WaitForSeconds(0.05f);
-            if(GameObject.Find("/Boss5").transform.position.x > 0)
+            if(CurrentPusher == PushTopLeft)
             {
                 // Adds 9 * i after frame i. With 8 frames that totals 252 before the snap to the
                 // full 600.
@@ -54,7 +54,7 @@ public class _PlasmaFan : MonoBehaviour
                 CurrentPusher.GetComponent<AreaEffector2D>().forceMagnitude += 9 * i;
             }
         }
-        if(GameObject.Find("/Boss5").transform.position.x > 0)
+        if(CurrentPusher == PushTopLeft)
         {
             CurrentPusher.GetComponent<AreaEffector2D>().forceMagnitude = -600;
         }

@@ -67,7 +67,7 @@ public class _PlasmaShoot : MonoBehaviour {
         GamePad.SetVibration(PlayerIndex.One, 0.3f, 0.3f);
 
         // Shoots toward the opposite side: a ball parked at -8 travels to 13.
-        if (GameObject.Find("/Boss5").transform.position.x < 0)
+        if (Ball.transform.position.x < 0)
         {
             Ball.transform.DOMoveX(13, 0.6f).SetEase(Ease.Linear);
         }

@@ -53,14 +53,14 @@ public class burgerTime : MonoBehaviour
         // enemies.
         if (alive && other.gameObject.tag == "PacaneShuriken")
         {
-            // Assigned, not added: two hits in the same physics step count only once.
-            getAHit = Config.Weapon_PacaneShuriken_Damage;
+            // Added, so two hits in the same physics step both count.
+            getAHit += Config.Weapon_PacaneShuriken_Damage;
             Destroy(other.gameObject);
             StartCoroutine(DamageFlash());
         }
         if (alive && other.gameObject.tag == "BurgerNade")
         {
-            getAHit = Config.Weapon_BurgerGrenade_Damage;
+            getAHit += Config.Weapon_BurgerGrenade_Damage;
             StartCoroutine(DamageFlash());
         }
     }

@@ -41,13 +41,13 @@ public class burgerTimeGrenade : MonoBehaviour
     {
         if (alive && other.gameObject.tag == "PacaneShuriken")
         {
-            getAHit = Config.Weapon_PacaneShuriken_Damage;
+            getAHit += Config.Weapon_PacaneShuriken_Damage;
             Destroy(other.gameObject);
             StartCoroutine(DamageFlash());
         }
         if (alive && other.gameObject.tag == "BurgerNade")
         {
-            getAHit = Config.Weapon_BurgerGrenade_Damage;
+            getAHit += Config.Weapon_BurgerGrenade_Damage;
             StartCoroutine(DamageFlash());
         }
     }

@@ -35,6 +35,7 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal bool speedBased, started, killed;
         internal TweenCallback onComplete;
+        internal GameObject link; // killed with this object (SetLink)
         readonly Func<float> startup; // captures the start value; returns the distance (for speed-based)
         readonly Action<float> apply; // sets the value at progress p (0 start, 1 end, n after n incremental loops)
         double time;
@@ -47,7 +48,7 @@ namespace DG.Tweening
         // Advances by dt; returns false once the tween is over (completed or its target destroyed).
         internal bool Tick(float dt)
         {
-            if (target is UnityEngine.Object o && o == null) return false;
+            if ((target is UnityEngine.Object o && o == null) || (link is not null && link == null)) return false;
             time += dt;
             if (time < delay - Eps) return true;
             if (!started)
@@ -214,6 +215,7 @@ namespace DG.Tweening
             return t;
         }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+        public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween { t.link = gameObject; return t; }
     }
 
     public static class ShortcutExtensions

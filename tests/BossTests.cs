@@ -299,6 +299,21 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void Kill_WithAnOptionalSawMissing_StillEndsTheFight()
+    {
+        Nanofive_core.bossIntro = Cindzy_core.bossIntro = true;
+        foreach (Func<MonoBehaviour> boss in new Func<MonoBehaviour>[] { Cindzy, Nanofive })
+        {
+            var core = boss();
+            UnityEngine.Object.Destroy(GameObject.Find("/Saw2"));
+            Host.Frame();
+            Kill(core);
+            Assert.NotNull(GameObject.Find("/KilledBoss"));
+            Assert.False(GameObject.Find("/Saw/Blade").GetComponent<CircleCollider2D>().enabled);
+        }
+    }
+
+    [Fact]
     public void Watson_RetryAfterDeathSkipsIntroAtFullHP_DeadPlayerHitsDontCount()
     {
         var core = Watson();
@@ -346,20 +361,20 @@ public class BossTests : GameTest
         Touch(core.gameObject, star);
         Touch(core.gameObject, Make("Nade", tag: "BurgerNade"));
         Host.Frame();
-        Assert.Equal(full - 4, hp());
+        Assert.Equal(full - 6, hp());
         Assert.True(star == null);
-        Assert.Equal(200f * (full - 4) / full, GameObject.Find("/BossUI/Mask/Health").GetComponent<RectTransform>().sizeDelta.x, 3);
+        Assert.Equal(200f * (full - 6) / full, GameObject.Find("/BossUI/Mask/Health").GetComponent<RectTransform>().sizeDelta.x, 3);
         protect(true);
         star = Make("Star", tag: "PacaneShuriken");
         Touch(core.gameObject, star);
         Host.Frame();
-        Assert.Equal(full - 4, hp());
+        Assert.Equal(full - 6, hp());
         Assert.False(star == null);
         Assert.Single(protectAudio.played);
     }
 
     [Fact]
-    public void Hits_LastOfAStepCounts_ShurikenSpent_NoneWhileProtected_PartnersHitThrough()
+    public void Hits_OfAStepAddUp_ShurikenSpent_NoneWhileProtected_PartnersHitThrough()
     {
         Watson_core.bossIntro = Nanofive_core.bossIntro = Cindzy_core.bossIntro = true;
         var watson = Watson();
@@ -373,7 +388,7 @@ public class BossTests : GameTest
         Host.Frame();
         Touch(partner, Make("Star", tag: "PacaneShuriken"));
         Host.Frame();
-        Assert.Equal(214, Cindzy_core.bossHP);
+        Assert.Equal(212, Cindzy_core.bossHP);
         Assert.Single(partner.GetComponent<_DamageCaller>().dmg_audio.played);
     }
 
