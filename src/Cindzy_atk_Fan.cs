@@ -74,7 +74,7 @@ public class Cindzy_atk_Fan : MonoBehaviour
             Emeii.GetComponent<SpriteRenderer>().flipX = false;
         }
 
-        StartCoroutine(OrvolingTheSaming());
+        StartCoroutine(SpinAway());
 
         // Six seconds covers the longest spin: up to 4 s of waiting plus the 3 s move leaves at
         // most one second of overlap.
@@ -104,7 +104,7 @@ public class Cindzy_atk_Fan : MonoBehaviour
         yield return null;
     }
 
-    IEnumerator OrvolingTheSaming()
+    IEnumerator SpinAway()
     {
         yield return new WaitForSeconds(UnityEngine.Random.Range(1.2f, 4f));
         GameObject nameObject = transform.Find("Name").gameObject;

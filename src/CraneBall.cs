@@ -56,8 +56,8 @@ public class CraneBall : MonoBehaviour
 
     void Start()
     {
-        int m_RandomIndex1;
-        m_RandomIndex1 = Random.Range(1, 22);
+        int intRandom;
+        intRandom = Random.Range(1, 22);
 
         // A missing key reads as 0, so a ball with no saved state starts at the world origin with
         // no rotation.
@@ -180,36 +180,36 @@ public class CraneBall : MonoBehaviour
     {
         if (fnc_UpdateBall == true)
         {
-            int m_RandomIndex1;
+            int intRandom;
             // The integer overload excludes the upper bound, so this yields 1..21, one value per
             // trophyChoice field.
-            m_RandomIndex1 = Random.Range(1, 22);
+            intRandom = Random.Range(1, 22);
 
-            if (m_RandomIndex1 == 1) { Trophy = trophyChoice1; }
-            if (m_RandomIndex1 == 2) { Trophy = trophyChoice2; }
-            if (m_RandomIndex1 == 3) { Trophy = trophyChoice3; }
-            if (m_RandomIndex1 == 4) { Trophy = trophyChoice4; }
-            if (m_RandomIndex1 == 5) { Trophy = trophyChoice5; }
-            if (m_RandomIndex1 == 6) { Trophy = trophyChoice6; }
-            if (m_RandomIndex1 == 7) { Trophy = trophyChoice7; }
-            if (m_RandomIndex1 == 8) { Trophy = trophyChoice8; }
-            if (m_RandomIndex1 == 9) { Trophy = trophyChoice9; }
-            if (m_RandomIndex1 == 10) { Trophy = trophyChoice10; }
-            if (m_RandomIndex1 == 11) { Trophy = trophyChoice11; }
-            if (m_RandomIndex1 == 12) { Trophy = trophyChoice12; }
-            if (m_RandomIndex1 == 13) { Trophy = trophyChoice13; }
-            if (m_RandomIndex1 == 14) { Trophy = trophyChoice14; }
-            if (m_RandomIndex1 == 15) { Trophy = trophyChoice15; }
-            if (m_RandomIndex1 == 16) { Trophy = trophyChoice16; }
-            if (m_RandomIndex1 == 17) { Trophy = trophyChoice17; }
-            if (m_RandomIndex1 == 18) { Trophy = trophyChoice18; }
-            if (m_RandomIndex1 == 19) { Trophy = trophyChoice19; }
-            if (m_RandomIndex1 == 20) { Trophy = trophyChoice20; }
-            if (m_RandomIndex1 == 21) { Trophy = trophyChoice21; }
+            if (intRandom == 1) { Trophy = trophyChoice1; }
+            if (intRandom == 2) { Trophy = trophyChoice2; }
+            if (intRandom == 3) { Trophy = trophyChoice3; }
+            if (intRandom == 4) { Trophy = trophyChoice4; }
+            if (intRandom == 5) { Trophy = trophyChoice5; }
+            if (intRandom == 6) { Trophy = trophyChoice6; }
+            if (intRandom == 7) { Trophy = trophyChoice7; }
+            if (intRandom == 8) { Trophy = trophyChoice8; }
+            if (intRandom == 9) { Trophy = trophyChoice9; }
+            if (intRandom == 10) { Trophy = trophyChoice10; }
+            if (intRandom == 11) { Trophy = trophyChoice11; }
+            if (intRandom == 12) { Trophy = trophyChoice12; }
+            if (intRandom == 13) { Trophy = trophyChoice13; }
+            if (intRandom == 14) { Trophy = trophyChoice14; }
+            if (intRandom == 15) { Trophy = trophyChoice15; }
+            if (intRandom == 16) { Trophy = trophyChoice16; }
+            if (intRandom == 17) { Trophy = trophyChoice17; }
+            if (intRandom == 18) { Trophy = trophyChoice18; }
+            if (intRandom == 19) { Trophy = trophyChoice19; }
+            if (intRandom == 20) { Trophy = trophyChoice20; }
+            if (intRandom == 21) { Trophy = trophyChoice21; }
 
             // Stored alongside the sprite so SaveBall records which picture is showing. Start maps
             // the number back to the same trophyChoice field.
-            TrophyNumber = m_RandomIndex1;
+            TrophyNumber = intRandom;
             transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sprite = Trophy;
         }
         // This runs whether or not shuffling is on, so state is saved during shuffles too.

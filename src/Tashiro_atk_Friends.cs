@@ -35,9 +35,9 @@ public class Tashiro_atk_Friends : MonoBehaviour
         yield return new WaitForSeconds(0.7f);
 
         var TeleportLeft = Instantiate(TeleportPrefab, new Vector2(-8f, 9f), Quaternion.identity);
-        var TeleportMid = Instantiate(TeleportPrefab, new Vector2(-5f, 12.5f), Quaternion.identity);
-        var TeleportMid2 = Instantiate(TeleportPrefab, new Vector2(0f, 14f), Quaternion.identity);
-        var TeleportMidd = Instantiate(TeleportPrefab, new Vector2(5f, 12.5f), Quaternion.identity);
+        var TeleportMidLeft = Instantiate(TeleportPrefab, new Vector2(-5f, 12.5f), Quaternion.identity);
+        var TeleportMidCenter = Instantiate(TeleportPrefab, new Vector2(0f, 14f), Quaternion.identity);
+        var TeleportMidRight = Instantiate(TeleportPrefab, new Vector2(5f, 12.5f), Quaternion.identity);
         var TeleportRight = Instantiate(TeleportPrefab, new Vector2(8f, 9f), Quaternion.identity);
         yield return new WaitForSeconds(0.3f);
 
@@ -104,10 +104,10 @@ public class Tashiro_atk_Friends : MonoBehaviour
         // Fire beams
         for (int i = 0; i < randomOrder.Count; i++)
         {
-            var playerpos = randomOrder[i];
+            var friend = randomOrder[i];
             // The beam is parented to its helper, so destroying the helper would also destroy the
             // beam.
-            GameObject beam = Instantiate(BeamPrefab, playerpos.transform.position, Quaternion.identity, playerpos.transform);
+            GameObject beam = Instantiate(BeamPrefab, friend.transform.position, Quaternion.identity, friend.transform);
             SpriteRenderer beamSprite = beam.GetComponent<SpriteRenderer>();
             beam.SetActive(true);
 
@@ -125,17 +125,17 @@ public class Tashiro_atk_Friends : MonoBehaviour
         // beams'
         for (int i = 0; i < randomOrder.Count; i++)
         {
-            var playerpos = randomOrder[i];
+            var friend = randomOrder[i];
 
             Destroy(activeBeams[i]);
 
 
 
-            GameObject projectile= Instantiate(ProjectilePrefab, playerpos.transform.position, Quaternion.identity);
+            GameObject projectile= Instantiate(ProjectilePrefab, friend.transform.position, Quaternion.identity);
 
 
             // direction is computed but not passed to the projectile.
-            Vector2 direction = (Config.Character.transform.position - playerpos.transform.position).normalized;
+            Vector2 direction = (Config.Character.transform.position - friend.transform.position).normalized;
 
             yield return new WaitForSeconds(0.64f);
 

@@ -17,7 +17,7 @@ public class _CindzyKilled : MonoBehaviour {
     StartCoroutine(KilledAnimation());
   }
 
-  private IEnumerator DestroyThisInHalfSecond(GameObject go){
+  private IEnumerator DestroyAfterDelay(GameObject go){
     yield return new WaitForSeconds(0.3f);
     Destroy(go);
   }
@@ -78,7 +78,7 @@ public class _CindzyKilled : MonoBehaviour {
           // transforms.
           g.transform.DOKill();
           Instantiate(TeleportPrefab, (Vector2)g.transform.position - new Vector2(0f, 0.5f), Quaternion.identity);
-          StartCoroutine(DestroyThisInHalfSecond(g));
+          StartCoroutine(DestroyAfterDelay(g));
         }
       }
       yield return new WaitForFixedUpdate();
