@@ -36,7 +36,6 @@ public class ChompBurgerSideCheck : MonoBehaviour
         // Jump sound only when the parent is on screen.
         if (GetComponentInParent<ChompBurger>().isVisibleForSound) { audioSide.Play(); }
         anim.enabled = false;
-        anim.enabled = false;
         rb.linearVelocity = Vector3.zero;
         GetComponentInParent<SpriteRenderer>().sprite = JumpSprite;
         // Twice the walk speed sideways and 21 upward, e.g. speed 5 gives (10, 21) or (-10, 21).

@@ -36,6 +36,6 @@ public class Coin : MonoBehaviour
         }
 
         // The coin is moved far away instead of destroyed.
-        this.transform.position = (Vector2)new Vector2(30000, 30000);
+        this.transform.position = new Vector2(30000, 30000);
     }
 }

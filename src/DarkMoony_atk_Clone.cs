@@ -21,8 +21,7 @@ public class DarkMoony_atk_Clone : MonoBehaviour
 
     IEnumerator Run()
     {
-        float positionX = transform.position.x;
-        Instantiate(TeleportPrefab, new Vector3(positionX, transform.position.y, 0f), Quaternion.identity);
+        Instantiate(TeleportPrefab, new Vector3(transform.position.x, transform.position.y, 0f), Quaternion.identity);
         yield return new WaitForSeconds(.3f);
         // Parks the boss far outside the arena. It stays there until one of the side positions is
         // set at the end.
