@@ -59,14 +59,14 @@ public class Burger : MonoBehaviour {
         audiosource.Play();
 
         //VIBRATE CONTROLLER
-        GamePad.SetVibration(0,0.4f,0.4f);
+        GamePad.SetVibration(PlayerIndex.One,0.4f,0.4f);
 
         Explosion.SetActive(true);
         StartCoroutine(LightFlash());
         
         yield return new WaitForSeconds (0.3f);
         
-        GamePad.SetVibration(0,0,0);
+        GamePad.SetVibration(PlayerIndex.One,0,0);
         // The first child's circle collider is only enabled for the 0.3s after the explosion.
         transform.GetChild(0).GetComponent<CircleCollider2D>().enabled = false;
         

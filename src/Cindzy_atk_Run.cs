@@ -67,7 +67,7 @@ public class Cindzy_atk_Run : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
         }
 
-        GamePad.SetVibration(0, 0.2f, 0.2f);
+        GamePad.SetVibration(PlayerIndex.One, 0.2f, 0.2f);
         slash.Play();
         line.transform.position = new Vector3(9, 7.54f, 0);
         line.transform.localScale = new Vector3(0, 0.4f, 0);
@@ -83,7 +83,7 @@ public class Cindzy_atk_Run : MonoBehaviour
         hitbox.SetActive(true);
         // The end position is snapped to x -10 so the teleport-out below spawns there regardless
         // of tween rounding.
-        transform.DOMoveX(-10, 0.1f).SetEase(Ease.Linear).OnComplete(() => { hitbox.SetActive(false); transform.position = new Vector3(-10, 8, 0); GamePad.SetVibration(0, 0, 0); });
+        transform.DOMoveX(-10, 0.1f).SetEase(Ease.Linear).OnComplete(() => { hitbox.SetActive(false); transform.position = new Vector3(-10, 8, 0); GamePad.SetVibration(PlayerIndex.One, 0, 0); });
 
         yield return new WaitForSeconds(0.6f);
         transform.Find("Sword").gameObject.transform.DOScale(new Vector3(0, 0, 1), 0.4f).SetEase(Ease.InOutBack);
@@ -105,7 +105,7 @@ public class Cindzy_atk_Run : MonoBehaviour
         flash.GetComponent<SpriteRenderer>().DOFade(0, 1).SetEase(Ease.Linear);
         hitbox.SetActive(true);
         // Reuses the same hitbox as the first slash, so both dashes share one damage area.
-        _Symphony.transform.DOMoveX(10, 0.1f).SetEase(Ease.Linear).OnComplete(() => { hitbox.SetActive(false); _Symphony.transform.position = new Vector3(10, 8, 0); GamePad.SetVibration(0, 0, 0); });
+        _Symphony.transform.DOMoveX(10, 0.1f).SetEase(Ease.Linear).OnComplete(() => { hitbox.SetActive(false); _Symphony.transform.position = new Vector3(10, 8, 0); GamePad.SetVibration(PlayerIndex.One, 0, 0); });
 
         yield return new WaitForSeconds(0.6f);
         // Sheathes the partner's sword before it is removed by Destroy after the teleport.

@@ -41,16 +41,16 @@ public class _BigBang : MonoBehaviour
         GameObject.Find("/Flash").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.55f);
         GameObject.Find("/Flash").GetComponent<SpriteRenderer>().DOFade(0f, 1f).SetEase(Ease.Linear);
 
-        GamePad.SetVibration(0, 1, 1);
+        GamePad.SetVibration(PlayerIndex.One, 1, 1);
 
         for (int i = 1; i < explosionAnim.Length; i++)
         {
 
             // Rumble steps down from full strength to 0.5, 0.25 and 0.1 at frames 10, 15 and 20 as
             // the blast fades.
-            if (i == 10) { GamePad.SetVibration(0, 0.5f, 0.5f); }
-            if (i == 15) { GamePad.SetVibration(0, 0.25f, 0.25f); }
-            if (i == 20) { GamePad.SetVibration(0, 0.1f, 0.1f); }
+            if (i == 10) { GamePad.SetVibration(PlayerIndex.One, 0.5f, 0.5f); }
+            if (i == 15) { GamePad.SetVibration(PlayerIndex.One, 0.25f, 0.25f); }
+            if (i == 20) { GamePad.SetVibration(PlayerIndex.One, 0.1f, 0.1f); }
 
             yield return new WaitForFixedUpdate();
             yield return new WaitForFixedUpdate();
@@ -64,7 +64,7 @@ public class _BigBang : MonoBehaviour
                 Explosion.GetComponent<BoxCollider2D>().enabled = false;
             }
         }
-        GamePad.SetVibration(0, 0, 0);
+        GamePad.SetVibration(PlayerIndex.One, 0, 0);
         CastOFF_sfx.Play();
         Cast.transform.DOScale(new Vector3(0, 0, 1f), 0.45f).SetEase(Ease.InOutBack);
         // The object lingers so the closing scale tween and the sounds can finish before it is

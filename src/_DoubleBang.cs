@@ -43,15 +43,15 @@ public class _DoubleBang : MonoBehaviour
         GameObject.Find("/Flash").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.55f);
         GameObject.Find("/Flash").GetComponent<SpriteRenderer>().DOFade(0f, 1f).SetEase(Ease.Linear);
 
-        GamePad.SetVibration(0, 1, 1);
+        GamePad.SetVibration(PlayerIndex.One, 1, 1);
 
         // Both explosions step through the same sprite index each frame, keeping them in sync.
         for (int i = 1; i < explosionAnim.Length; i++)
         {
 
-            if (i == 10) { GamePad.SetVibration(0, 0.5f, 0.5f); }
-            if (i == 15) { GamePad.SetVibration(0, 0.25f, 0.25f); }
-            if (i == 20) { GamePad.SetVibration(0, 0.1f, 0.1f); }
+            if (i == 10) { GamePad.SetVibration(PlayerIndex.One, 0.5f, 0.5f); }
+            if (i == 15) { GamePad.SetVibration(PlayerIndex.One, 0.25f, 0.25f); }
+            if (i == 20) { GamePad.SetVibration(PlayerIndex.One, 0.1f, 0.1f); }
 
             yield return new WaitForFixedUpdate();
             yield return new WaitForFixedUpdate();
@@ -66,7 +66,7 @@ public class _DoubleBang : MonoBehaviour
                 Explosion2.GetComponent<BoxCollider2D>().enabled = false;
             }
         }
-        GamePad.SetVibration(0, 0, 0);
+        GamePad.SetVibration(PlayerIndex.One, 0, 0);
         CastOFF_sfx.Play();
         Cast.transform.DOScale(new Vector3(0, 0, 1f), 0.45f).SetEase(Ease.InOutBack);
         yield return new WaitForSeconds(3.4f);
