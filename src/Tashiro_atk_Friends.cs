@@ -23,7 +23,7 @@ public class Tashiro_atk_Friends : MonoBehaviour
 
     /// <summary>
     /// Tashiro_core.isAttacking is cleared only at the very end, so the core is blocked for the
-    /// whole sequence, about 11 seconds.
+    /// whole sequence, about 9 seconds.
     /// </summary>
     IEnumerator Run()
     {

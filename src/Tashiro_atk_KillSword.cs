@@ -25,8 +25,8 @@ public class Tashiro_atk_KillSword : MonoBehaviour
             Instantiate(_KillSword, new Vector3(-9f, 7.5f, 0), Quaternion.identity);
         }
 
-        // The comment says lower boss HP leaves less time to dodge: at 150 or below the wait drops
-        // from 1.35 to 1.25 seconds.
+        // Lower boss HP leaves less time to dodge: at 150 or below the wait drops from 1.35 to
+        // 1.25 seconds.
         if (Tashiro_core.bossHP > 150) yield return new WaitForSeconds(1.35f); //ŕyrrkaij czas ataku, im mniej HP bossa tym zostaje mniej czasu na unik
         else yield return new WaitForSeconds(1.25f);
         yield return new WaitForSeconds(0.6f);

@@ -23,8 +23,7 @@ public class Ultramar : MonoBehaviour
     public AudioSource dmg_audio;
     private bool alive = true;
     /// <summary>
-    /// Damage is held until the next FixedUpdate, and a second hit before then replaces it rather
-    /// than adding to it.
+    /// Damage is held until the next FixedUpdate, and a second hit before then adds to it.
     /// </summary>
     private int getAHit = 0;
     /// <summary>

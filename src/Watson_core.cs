@@ -62,8 +62,7 @@ public class Watson_core : MonoBehaviour {
 
 			if(!damageProtected){
 
-				// Damage is stored and applied in FixedUpdate, so only one pending hit counts per
-				// physics tick.
+				// Damage is stored and applied in FixedUpdate, so hits of one physics tick add up.
 				getAHit += Config.Weapon_PacaneShuriken_Damage;
 				Destroy(other.gameObject);
 				StartCoroutine(DamageFlash());

@@ -51,7 +51,7 @@ public class _BombFest : MonoBehaviour
             yield return new WaitForFixedUpdate();
             yield return new WaitForFixedUpdate();
 
-            // From frame 15 on the explosion stops hurting and the rumble stops; with 15 or fewer
+            // From frame 15 on the explosion stops hurting and the rumble stops; with 14 or fewer
             // frames the vibration is never turned off.
             if (i > 13)
             {
